@@ -8,7 +8,8 @@ public class CollisionWithPlayer : MonoBehaviour
 
     void OnTriggerEnter(Collider collider)
     {
-        if (collider.gameObject.layer == 9)
+        // Raising an event nobody listens to throws, so it is raised only when someone listens.
+        if (collider.gameObject.layer == 9 && CollideWithPlayer != null)
         {
             CollideWithPlayer();
         }

@@ -45,7 +45,7 @@ public class MiniScoreboard : MonoBehaviour
     void OnEnable()
     {
         //stop it trying to update it if it's being setup - so check for null first
-        if(SocialManager.Instance != null)
+        if(mPlay != null)
         {
             if(mPlay.IsConnected())
             {
@@ -342,8 +342,8 @@ public class MiniScoreboard : MonoBehaviour
 		// The connection can drop during the wait, in which case the local board is shown instead.
 		if (mPlay.IsConnected()) 
         {
-            // The COLLECTION_SOCIAL filter gets its own title key.
-            if(mPlay.CurrentFilter() == PlayStoreLeaderBoardFilterType.COLLECTION_SOCIAL)
+            // The friends filter gets its own title key.
+            if(mPlay.CurrentFilter() == UM_CollectionType.FRIENDS)
             {
                 Title.text = LanguageManager.Get("S_F_LEADERBOARD");
             }else{

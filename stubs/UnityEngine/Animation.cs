@@ -1,0 +1,62 @@
+// Stand-in for Unity's animation and particles: an Animator with no clips, whose one state lasts
+// 1 s and plays at speed times its "Speed" float, and particle systems that live for 1 s after
+// their object becomes active.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object { }
+
+    public struct AnimatorStateInfo
+    {
+        public int tagHash;
+        public float normalizedTime;
+    }
+
+    public class Animator : Behaviour
+    {
+        public float speed = 1;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        [NonSerialized] Dictionary<string, float> mFloats = new Dictionary<string, float>();
+        [NonSerialized] AnimatorStateInfo mState;
+
+        /// <summary>Stand-in only: the triggers set so far, oldest first.</summary>
+        [NonSerialized] public List<string> Triggers = new List<string>();
+
+        public void SetFloat(string name, float value) { mFloats[name] = value; }
+
+        public float GetFloat(string name)
+        {
+            float v;
+            return mFloats.TryGetValue(name, out v) ? v : 0;
+        }
+
+        public void SetTrigger(string name) { Triggers.Add(name); }
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            mState.tagHash = stateNameHash;
+            mState.normalizedTime = normalizedTime;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return mState; }
+        public bool IsInTransition(int layer) { return false; }
+
+        internal void Advance(float dt)
+        {
+            float s;
+            if (!mFloats.TryGetValue("Speed", out s)) s = 1;
+            mState.normalizedTime += dt * speed * s;
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        [NonSerialized] float mStart = float.MinValue;
+
+        internal override void OnEngineEnable() { mStart = Time.time; }
+
+        public bool IsAlive() { return Time.time - mStart < 1; }
+    }
+}
