@@ -382,7 +382,7 @@ public class Scene
 
         GameObject goal = Child(level, "Goal", new Vector3(40, 0, 0));
         goal.layer = 10;
-        Box(goal, new Vector3(0, 0.02f, 0), new Vector3(0.5f, 0.04f, 20), false);
+        Box(goal, new Vector3(0, 0.02f, 0), new Vector3(0.5f, 0.04f, 20), false).material = mGround;
         GameObject finish = Child(goal, "FinishLine");
         Box(finish, new Vector3(0, 10, 0), new Vector3(0.5f, 20, 20), true);
         Add<CollisionWithPlayer>(finish);

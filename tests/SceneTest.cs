@@ -65,6 +65,15 @@ public abstract class SceneTest
         UntilGameOver();
     }
 
+    /// <summary>Whether a sound of that bank is playing on an emitter.</summary>
+    protected bool Playing(FXType bank)
+    {
+        return Game.Roots.SelectMany(r => r.GetComponentsInChildren<AudioSource>()).Any(a => a.isPlaying && a.clip.name.StartsWith(bank + "_"));
+    }
+
+    protected Rigidbody PlayerBody { get { return Player.Instance.GetComponent<Rigidbody>(); } }
+    protected Rigidbody SledgeBody { get { return Sledge.Instance.GetComponent<Rigidbody>(); } }
+
     protected string Text(string name) { return Game.Find(name).GetComponent<TMP_Text>().text; }
     protected bool Shown(string name) { GameObject go = Game.Find(name); return go != null && go.activeInHierarchy; }
     protected int Logged(string part) { return Engine.Log.Count(l => l.Contains(part)); }
