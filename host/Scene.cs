@@ -436,7 +436,7 @@ public class Scene
         for (int i = 0; i < 2; i++)
         {
             GameObject dino = Child(intro.Dummy, "IntroDino" + (i + 1), new Vector3(i * 1.5f, 0, 0));
-            Box(dino, new Vector3(0, 0.75f, 0), new Vector3(2, 1.5f, 2), true);
+            Box(dino, new Vector3(0, 0.15f, 0), new Vector3(2, 0.3f, 2), true);
             Add<IntroDino>(dino);
             Add<Animator>(Child(dino, "Mesh"));
             intro.Dinos.Add(dino);
