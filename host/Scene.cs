@@ -29,11 +29,10 @@ public class Scene
     readonly List<Material> mSky = new List<Material>();
 
     /// <summary>A new world holding the game's scene, with two rivals on the game service, after its
-    /// first frame.</summary>
+    /// first frame. The game service keeps what it held, as a server would.</summary>
     public static Scene Build()
     {
         Engine.Reset();
-        UM_GameServiceManager.ResetStandIn();
         UM_GameServiceManager service = UM_GameServiceManager.Instance;
         service.AddPlayer(PlayController.mLeaderboardHighest, "rival_frosty", "Frosty", 150, true);
         service.AddPlayer(PlayController.mLeaderboardHighest, "rival_blizzard", "Blizzard", 320, false);

@@ -18,9 +18,11 @@ public abstract class SceneTest
         Directory.CreateDirectory(SaveDir);
         Application.persistentDataPath = SaveDir;
         Application.systemLanguage = SystemLanguage.English;
+        UM_GameServiceManager.ResetStandIn();
         Game = Scene.Build();
     }
 
+    /// <summary>The program started again over the same save folder.</summary>
     protected void Restart() { Game = Scene.Build(); }
 
     protected void PastIntro()

@@ -162,7 +162,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -199,15 +198,12 @@ namespace UnityEngine
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok }
-
     public static class Analytics
     {
         /// <summary>Logs the event with its data.</summary>
-        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
+        public static void CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             Debug.Log("Analytics event " + customEventName + " " + string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value)));
-            return AnalyticsResult.Ok;
         }
     }
 }

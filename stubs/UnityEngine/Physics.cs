@@ -25,8 +25,7 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public bool useGravity = true;
-        public float mass = 1;
+        internal float mass = 1;
         public float maxAngularVelocity = 7;
         public RigidbodyConstraints constraints;
         [NonSerialized] internal Vector3 mForce;
@@ -97,7 +96,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly Vector3 Gravity = new Vector3(0, -9.81f, 0);
         const float BounceThreshold = 2f;
         const float Skin = 0.005f;
         const float StepHeight = 0.05f;
@@ -134,7 +133,7 @@ namespace UnityEngine
                 rb.mForce = Vector3.zero;
                 if (rb.isKinematic) continue;
                 Vector3 v = rb.velocity + force * (dt / rb.mass);
-                if (rb.useGravity) v += gravity * dt;
+                v += Gravity * dt;
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
                 if ((rb.constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
@@ -174,10 +173,11 @@ namespace UnityEngine
                         }
                         continue;
                     }
-                    Shape mover = !a.Body.isKinematic ? a : b.Body != null && !b.Body.isKinematic ? b : null;
-                    if (mover == null) continue;
-                    Resolve(mover, mover == a ? b : a, dt);
-                    if (mover == a) a.Collider.GetBounds(out a.Min, out a.Max); else b.Collider.GetBounds(out b.Min, out b.Max);
+                    bool aMoves = !a.Body.isKinematic, bMoves = b.Body != null && !b.Body.isKinematic;
+                    if (!aMoves && !bMoves) continue;
+                    if (aMoves) Resolve(a, b, bMoves ? 0.5f : 1); else Resolve(b, a, 1);
+                    a.Collider.GetBounds(out a.Min, out a.Max);
+                    b.Collider.GetBounds(out b.Min, out b.Max);
                     touching.Add(pair);
                     if (!sTouching.Contains(pair)) entered.Add(pair);
                 }
@@ -211,8 +211,9 @@ namespace UnityEngine
                 && a.Min.z < b.Max.z - margin && b.Min.z < a.Max.z - margin;
         }
 
-        /// <summary>Pushes the mover out along the shallowest axis, bounces and rubs its velocity.</summary>
-        static void Resolve(Shape m, Shape other, float dt)
+        /// <summary>Pushes the mover out along the shallowest axis, bounces and rubs its velocity. With
+        /// a share of a half, the other body moves too and takes the other half.</summary>
+        static void Resolve(Shape m, Shape other, float share)
         {
             Vector3 normal = Vector3.zero;
             float depth = float.MaxValue;
@@ -226,9 +227,10 @@ namespace UnityEngine
             // Resting on a top face wins, so a body sliding over the seam of two boxes is not stopped.
             float onTop = other.Max.y - m.Min.y;
             if (onTop <= StepHeight) { depth = onTop; normal = Vector3.up; }
-            if (depth > 0) m.Body.transform.position += normal * depth;
-
             Rigidbody ob = other.Body;
+            if (depth > 0) m.Body.transform.position += normal * (depth * share);
+            if (depth > 0 && share < 1) ob.transform.position -= normal * (depth * share);
+
             Vector3 otherVel = ob != null && !ob.isKinematic ? ob.velocity : Vector3.zero;
             Vector3 rel = m.Body.velocity - otherVel;
             float vn = Vector3.Dot(rel, normal);
@@ -244,7 +246,8 @@ namespace UnityEngine
             float rub = Math.Min(slide, friction * impulse);
             Vector3 change = normal * impulse;
             if (slide > 1e-5f) change -= tangent / slide * rub;
-            m.Body.velocity += change;
+            m.Body.velocity += change * share;
+            if (share < 1) ob.velocity -= change * share;
         }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public RenderTexture targetTexture;
         float mAspect = -1;
@@ -197,11 +196,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : string.Empty };
+            return new Sprite { texture = texture, name = texture != null ? texture.name : string.Empty };
         }
     }
 
