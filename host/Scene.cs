@@ -339,6 +339,7 @@ public class Scene
         panel.Distance = Text(results, "ResultDistance", "0000m");
         panel.Presents = Text(results, "ResultPresents", "0000");
         panel.Best = Text(results, "Best", "S_NEW_BEST").gameObject;
+        panel.Best.SetActive(false);
         panel.Challenge = Text(results, "Challenge", "S_CHALLENGE").gameObject;
         panel.Tip = Text(results, "Tip", "S_TIP").gameObject;
         GameObject shot = UI(results, "ScreenshotImage");
