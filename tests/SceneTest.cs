@@ -70,7 +70,7 @@ public abstract class SceneTest
     /// <summary>Whether a sound of that bank is playing on an emitter.</summary>
     protected bool Playing(FXType bank)
     {
-        return Game.Roots.SelectMany(r => r.GetComponentsInChildren<AudioSource>()).Any(a => a.isPlaying && a.clip.name.StartsWith(bank + "_"));
+        return ObjectPool.Instance.inUseObjects[0].Select(e => e.GetComponent<AudioSource>()).Any(a => a.isPlaying && a.clip.name.StartsWith(bank + "_"));
     }
 
     protected Rigidbody PlayerBody { get { return Player.Instance.GetComponent<Rigidbody>(); } }
