@@ -311,11 +311,7 @@ public class Scene
         Add<CanvasGroup>(meter);
         Add<BoostHandler>(boost).FillImage = (RectTransform)UI(meter, "BoostFill", new Vector2(40, 200)).transform;
 
-        GameObject hint = Text(hud, "TapHint", "S_TAP_TO_JUMP").gameObject;
-        Add<Animator>(hint);
-        HideElement hide = Add<HideElement>(hint);
-        hide.HideOnTouch = true;
-        hide.HideTime = 6;
+        Text(hud, "TapHint", "S_TAP_TO_JUMP");
 
         GameObject barGo = UI(game, "PowerBar");
         Add<CanvasGroup>(barGo);
@@ -326,7 +322,11 @@ public class Scene
         powerBar.Pointer = (RectTransform)pointer.transform;
         powerBar.Sledge = mSledge;
         powerBar.GameplayHUD = hudGroup;
-        Text(barGo, "PowerHint", "S_TAP_TO_GO");
+        GameObject hint = Text(barGo, "PowerHint", "S_TAP_TO_GO").gameObject;
+        Add<Animator>(hint);
+        HideElement hide = Add<HideElement>(hint);
+        hide.HideOnTouch = true;
+        hide.HideTime = 20;
 
         GameObject messaging = UI(game, "Messaging");
         MessagingManager msg = Add<MessagingManager>(messaging);
@@ -684,10 +684,11 @@ public class Scene
         return Roots.Where(r => r.activeInHierarchy).SelectMany(r => r.GetComponentsInChildren<T>(false));
     }
 
-    /// <summary>The first object of that name under the roots, active or not.</summary>
+    /// <summary>The first object of that name under the roots, active or not, else the first active one
+    /// anywhere (such as the player once it has left the sledge).</summary>
     public GameObject Find(string name)
     {
-        return Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        return Roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).FirstOrDefault(g => g.name == name) ?? GameObject.Find(name);
     }
 
     /// <summary>A touch that begins on one frame and ends on the next at the same spot.</summary>

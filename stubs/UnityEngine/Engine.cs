@@ -119,6 +119,8 @@ namespace UnityEngine
 
         internal static IEnumerable<Component> Components { get { return sComponents; } }
 
+        internal static GameObject FindObject(string name) { return sObjects.Find(go => go.name == name && go.activeInHierarchy); }
+
         // ---- messages ----
 
         static MethodInfo FindMethod(Type t, string name)

@@ -87,6 +87,9 @@ namespace UnityEngine
             Engine.ActiveChanged(this, was);
         }
 
+        /// <summary>The first active object of that name.</summary>
+        public static GameObject Find(string name) { return Engine.FindObject(name); }
+
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type t)
