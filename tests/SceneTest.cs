@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Drives the host's scene over a save folder of the test's own.</summary>
-public abstract class SceneTest
+public abstract class SceneTest : IDisposable
 {
     protected readonly string SaveDir = Path.Combine(Path.GetTempPath(), "sledge-tests", Guid.NewGuid().ToString("N"));
     protected Scene Game;
@@ -21,6 +21,8 @@ public abstract class SceneTest
         UM_GameServiceManager.ResetStandIn();
         Game = Scene.Build();
     }
+
+    public void Dispose() { Directory.Delete(SaveDir, true); }
 
     /// <summary>The program started again over the same save folder.</summary>
     protected void Restart() { Game = Scene.Build(); }
