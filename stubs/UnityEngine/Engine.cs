@@ -33,7 +33,7 @@ namespace UnityEngine
         static int sPhase;
         static GameObject sPrefabs;
 
-        /// <summary>Every log line since the last Reset, as "Type: message".</summary>
+        /// <summary>Every log line since the last Reset, as printed.</summary>
         public static readonly List<string> Log = new List<string>();
 
         /// <summary>An inactive holder: objects under it never wake, and Instantiate makes live copies.</summary>
