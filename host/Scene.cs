@@ -722,10 +722,10 @@ public class Scene
         return true;
     }
 
-    /// <summary>Each active text as "name: text", then each active button as "[name]".</summary>
+    /// <summary>Each active text as "name: text" on one line, then each active button as "[name]".</summary>
     public List<string> ScreenLines()
     {
-        List<string> lines = Active<TMP_Text>().Select(t => t.name + ": " + t.text).ToList();
+        List<string> lines = Active<TMP_Text>().Select(t => t.name + ": " + t.text.TrimEnd('\n').Replace("\n", " / ")).ToList();
         lines.AddRange(Active<Button>().Select(b => "[" + b.name.Replace("(Clone)", string.Empty) + "]"));
         return lines;
     }

@@ -1,4 +1,3 @@
-
 /// <summary>
 /// The sound banks, in the order of SFXManager.SFXBanks.
 /// </summary>
