@@ -41,9 +41,7 @@ public class MiscTests : SceneTest
         PastIntro();
         ToGame();
         GameObject impact = Game.Find("PlayerImpact");
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         Game.Wait(0.2f);
         Collider ground = Game.Find("StartGround").GetComponent<Collider>();
         Game.Wait(0.1f);

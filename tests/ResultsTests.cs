@@ -72,9 +72,7 @@ public class ResultsTests : SceneTest
         Game.Click("Play");
         Game.Click("TutorialPlay");
         Game.Wait(1);
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         UntilGameOver();
         Game.Click("Home");
         Game.Wait(2);

@@ -32,9 +32,7 @@ public class RunTests : SceneTest
     [Fact]
     public void TouchingACreaturePaysAPresentAndBouncesThePlayerUp()
     {
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         for (int i = 0; i < 600 && !Shown("Dynamics"); i++) Engine.Step();
         Transform creature = Game.Find("Dynamics").GetComponentsInChildren<Animator>().First().transform;
         float presents = StatsManager.Instance.Currency;
@@ -47,9 +45,7 @@ public class RunTests : SceneTest
     [Fact]
     public void HostilesComeOnlyPast200AndCatchThePlayer()
     {
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         PlayerBody.isKinematic = true;
         Transform player = Player.Instance.transform;
         player.position = new Vector3(150, 5, 0);
@@ -74,9 +70,7 @@ public class RunTests : SceneTest
     [Fact]
     public void FallingBelowTheWorldEndsTheRun()
     {
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         Player.Instance.transform.position = new Vector3(50, -18, 0);
         Game.Wait(0.05f);
         Assert.True(LevelManager.Instance.IsGameOver());
@@ -85,9 +79,7 @@ public class RunTests : SceneTest
     [Fact]
     public void TheTrackIsServedAheadAndReturnedBehindWithLeapfroggingMarkersAndRivals()
     {
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         PlayerBody.isKinematic = true;
         Transform player = Player.Instance.transform;
         bool rivalsSeen = false;

@@ -60,12 +60,18 @@ public abstract class SceneTest : IDisposable
         Assert.True(LevelManager.Instance.IsGameOver());
     }
 
-    /// <summary>A launch at full power, the jump, and the run to its end.</summary>
-    protected void FullRun()
+    /// <summary>A launch at full power, then the jump off the sledge at full speed.</summary>
+    protected void LaunchAndJump()
     {
         Launch();
         Game.Wait(2.5f);
         Game.Tap();
+    }
+
+    /// <summary>A launch at full power, the jump, and the run to its end.</summary>
+    protected void FullRun()
+    {
+        LaunchAndJump();
         UntilGameOver();
     }
 

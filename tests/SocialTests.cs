@@ -86,9 +86,7 @@ public class SocialTests : SceneTest
     public void AScreenshotFromTheRunIsShownOnTheResultsAndSharedWatermarkedWithTheDistance()
     {
         ToGame();
-        Launch();
-        Game.Wait(2.5f);
-        Game.Tap();
+        LaunchAndJump();
         Assert.False(ScreenshotManager.Instance.HaveScreenShotAlready());
         Game.Wait(0.6f);
         Texture2D shot = ScreenshotManager.Instance.LastScreenshot().Screenshot;
