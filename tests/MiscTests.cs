@@ -20,6 +20,14 @@ public class MiscTests : SceneTest
         Assert.Equal("Sledge Run", Text("Logo"));
     }
 
+    [Fact]
+    public void AFrenchDeviceGetsTheFrenchTexts()
+    {
+        Application.systemLanguage = SystemLanguage.French;
+        Restart();
+        Assert.Equal("Touche pour sauter", Text("TapHint"));
+    }
+
     GameObject[] Emitters(FXType bank)
     {
         return ObjectPool.Instance.inUseObjects[0].Where(e => e.GetComponent<AudioSource>().clip.name.StartsWith(bank + "_")).ToArray();

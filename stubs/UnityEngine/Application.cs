@@ -2,6 +2,7 @@
 // Input (touches that the host sets for a frame), SystemInfo, Analytics and CrashReporting.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -11,7 +12,7 @@ namespace UnityEngine
 {
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Spanish = 34 }
+    public enum SystemLanguage { English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Spanish = 34, Unknown = 42 }
 
     public static class SleepTimeout
     {
@@ -38,7 +39,8 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static int targetFrameRate = -1;
-        public static SystemLanguage systemLanguage = SystemLanguage.English;
+        /// <summary>The machine's UI language, as a device gives its own; Unknown when it names none.</summary>
+        public static SystemLanguage systemLanguage = ReadSystemLanguage();
         static string sDataPath;
 
         /// <summary>Where saves go; settable here so that tests keep their own.</summary>
@@ -52,6 +54,14 @@ namespace UnityEngine
                 return sDataPath;
             }
             set { sDataPath = value; }
+        }
+
+        static SystemLanguage ReadSystemLanguage()
+        {
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            if (!culture.IsNeutralCulture) culture = culture.Parent;
+            SystemLanguage language;
+            return Enum.TryParse(culture.EnglishName, out language) ? language : SystemLanguage.Unknown;
         }
 
         internal static void ResetEvents()
