@@ -8,7 +8,7 @@ public static class Program
     public static void Main()
     {
         Scene scene = Scene.Build();
-        Console.WriteLine("Ready. Commands: tap | wait S | click NAME [N] | screen | quit");
+        Console.WriteLine("Ready. Commands: tap | wait S | click NAME [N] | scroll NAME V | screen | quit");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -21,7 +21,7 @@ public static class Program
 
     static void Run(Scene scene, string[] words)
     {
-        float seconds;
+        float number;
         int index = 0;
         switch (words[0])
         {
@@ -29,8 +29,8 @@ public static class Program
                 scene.Tap();
                 break;
             case "wait":
-                if (words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
-                    scene.Wait(seconds);
+                if (words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+                    scene.Wait(number);
                 else
                     Console.WriteLine("wait needs a number of seconds, e.g. wait 2.5");
                 break;
@@ -40,11 +40,17 @@ public static class Program
                 else if (!scene.Click(words[1], index))
                     Console.WriteLine("No button " + words[1] + (index > 0 ? " " + index : string.Empty) + " on screen");
                 break;
+            case "scroll":
+                if (words.Length != 3 || !float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out number) || number < 0 || number > 1)
+                    Console.WriteLine("scroll needs a scrollbar name and a value from 0 to 1, e.g. scroll LogScroll 0.5");
+                else if (!scene.Scroll(words[1], number))
+                    Console.WriteLine("No scrollbar " + words[1] + " on screen");
+                break;
             case "screen":
                 foreach (string text in scene.ScreenLines()) Console.WriteLine("  " + text);
                 break;
             default:
-                Console.WriteLine("Unknown command: " + words[0] + " (tap, wait S, click NAME [N], screen, quit)");
+                Console.WriteLine("Unknown command: " + words[0] + " (tap, wait S, click NAME [N], scroll NAME V, screen, quit)");
                 break;
         }
     }

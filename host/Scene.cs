@@ -75,7 +75,7 @@ public class Scene
         DebugConsole console = Add<DebugConsole>(consoleGo);
         console.LogObject = UI(consoleGo, "Console");
         Text(console.LogObject, "LogText", string.Empty);
-        Add<Scrollbar>(UI(console.LogObject, "LogScroll"));
+        Add<Scrollbar>(UI(console.LogObject, "LogScroll")).value = 1;
         MakeButton(consoleGo, "Log", console.ToggleLog);
 
         TextMeshProUGUI fps = Text(debug, "FPS", string.Empty);
@@ -385,7 +385,6 @@ public class Scene
         Box(goal, new Vector3(0, 0.02f, 0), new Vector3(0.5f, 0.04f, 20), false).material = mGround;
         GameObject finish = Child(goal, "FinishLine");
         Box(finish, new Vector3(0, 10, 0), new Vector3(0.5f, 20, 20), true);
-        Add<CollisionWithPlayer>(finish);
 
         GameObject trackGo = Child(level, "Track");
         GeometryBuilder track = Add<GeometryBuilder>(trackGo);
@@ -718,6 +717,17 @@ public class Scene
         {
             Debug.LogException(e);
         }
+        Engine.Step();
+        return true;
+    }
+
+    /// <summary>Sets the active scrollbar of that name as a drag would, then runs a frame. False when
+    /// there is no such scrollbar on screen.</summary>
+    public bool Scroll(string name, float value)
+    {
+        Scrollbar bar = Active<Scrollbar>().FirstOrDefault(b => b.name == name);
+        if (bar == null) return false;
+        bar.value = value;
         Engine.Step();
         return true;
     }

@@ -8,8 +8,7 @@ public class CollisionWithPlayer : MonoBehaviour
 
     void OnTriggerEnter(Collider collider)
     {
-        // Raising an event nobody listens to throws, so it is raised only when someone listens.
-        if (collider.gameObject.layer == 9 && CollideWithPlayer != null)
+        if (collider.gameObject.layer == 9)
         {
             CollideWithPlayer();
         }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 19-22: language, sound, pools and effects, the debug console and FPS.</summary>
@@ -111,5 +112,22 @@ public class MiscTests : SceneTest
 
         Game.Wait(5);
         Assert.Equal("60", Text("FPS"));
+    }
+
+    [Fact]
+    public void ScrollingTheLogToTheMiddleShowsItFromTheMiddleEntryAndShrinksTheHandle()
+    {
+        Game.Click("Log");
+        Game.Click("Log");
+        Scrollbar bar = Game.Find("LogScroll").GetComponent<Scrollbar>();
+        // The log is kept for the whole process; its length so far is read from the handle.
+        int before = bar.size < 1 ? Mathf.RoundToInt(10 / bar.size) : 10;
+        for (int i = 0; i < before + 20; i++) DebugConsole.L("Scroller", "entry " + i);
+        int count = Mathf.RoundToInt(10 / bar.size);
+        Assert.True(count >= before + 20);
+        Assert.True(Game.Scroll("LogScroll", 0.5f));
+        Assert.EndsWith(": entry " + (before + 19 - count / 2) + "</color>", Text("LogText").Split('\n')[0]);
+        Assert.True(Game.Scroll("LogScroll", 1));
+        Assert.EndsWith(": entry " + (before + 19) + "</color>", Text("LogText").Split('\n')[0]);
     }
 }

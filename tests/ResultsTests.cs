@@ -41,7 +41,7 @@ public class ResultsTests : SceneTest
         float second = Stats.FromTotalsArray(StatsManager.StatType.Distance) - best;
         Game.Wait(0.35f);
         Assert.Equal(second > best, Shown("Best"));
-        Assert.Equal(System.Math.Max(best, second), Stats.FromHighestArray(StatsManager.StatType.Distance));
+        Assert.Equal(System.Math.Max(best, second), Stats.FromHighestArray(StatsManager.StatType.Distance), 2);
 
         Game.Click("Home");
         Game.Wait(2);

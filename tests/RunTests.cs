@@ -139,8 +139,8 @@ public class RunTests : SceneTest
             active = Enumerable.Range(0, dynamics.childCount).Select(i => dynamics.GetChild(i)).Where(c => c.gameObject.activeInHierarchy).ToList();
         }
         Assert.False(Shown("IntroDinos"));
-        Assert.InRange(seen.Count(c => c.name == "SmallDino(Clone)"), 1, 3);
-        Assert.InRange(seen.Count(c => c.name == "MedDino(Clone)"), 0, 1);
+        Assert.Equal(3, seen.Count(c => c.name == "SmallDino(Clone)"));
+        Assert.Equal(1, seen.Count(c => c.name == "MedDino(Clone)"));
         Assert.Equal(0, seen.Count(c => c.name == "RareDino(Clone)"));
     }
 

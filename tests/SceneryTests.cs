@@ -16,6 +16,7 @@ public class SceneryTests : SceneTest
         Assert.Null(Game.Find("WebNotice"));
         Assert.Null(T("Version").GetComponent<WebGLText>());
         Assert.True(T("Sun").GetComponent<Light>().alreadyLightmapped);
+        Screen.SetResolution(600, 600, true);
         Assert.Equal(16 / 9f, Camera.main.aspect, 4);
         Color night = Game.Find("DayNightManager").GetComponent<DayNightManager>().DynamicNightColor;
         Color sky = T("Layer0").GetComponent<Renderer>().material.GetColor("_Color");
@@ -44,12 +45,10 @@ public class SceneryTests : SceneTest
     }
 
     [Fact]
-    public void TheCameraShadowListenerAndTrackFollowThePlayerAndTheTriggersReact()
+    public void TheCameraShadowListenerAndTrackFollowThePlayerAndTheSnowmanCheers()
     {
         PastIntro();
         ToGame();
-        int crossed = 0;
-        T("FinishLine").GetComponent<CollisionWithPlayer>().CollideWithPlayer += () => crossed++;
         Launch();
         Game.Wait(1.2f);
         Assert.False(Shown("PowerHint"));
@@ -64,7 +63,6 @@ public class SceneryTests : SceneTest
         Assert.InRange(T("Shadow").position.x - player.position.x, -1, 1);
         Assert.Equal(player.position, T("Listener").position);
         Assert.NotEqual(parallax, Offset("Layer1"));
-        Assert.Equal(1, crossed);
         Assert.Equal(new List<string> { "Cheer" }, Game.Find("Snowman").GetComponent<Animator>().Triggers);
 
         Transform track = T("Track");
@@ -77,6 +75,20 @@ public class SceneryTests : SceneTest
             Assert.Equal(grass ? "Grass" : "Rock", tile.GetComponent<Renderer>().material.name);
             Assert.Equal(grass, System.Array.Find(tile.GetComponentsInChildren<Transform>(true), t => t.name == "GrassDressing").gameObject.activeSelf);
         }
+    }
+
+    [Fact]
+    public void ATriggerRaisesCollideWithPlayerForThePlayersLayerOnly()
+    {
+        GameObject line = new GameObject("Line");
+        line.AddComponent<BoxCollider>().isTrigger = true;
+        int crossed = 0;
+        line.AddComponent<CollisionWithPlayer>().CollideWithPlayer += () => crossed++;
+        GameObject rider = new GameObject("Rider"), rock = new GameObject("Rock");
+        rider.layer = 9;
+        line.SendMessage("OnTriggerEnter", rider.AddComponent<BoxCollider>());
+        line.SendMessage("OnTriggerEnter", rock.AddComponent<BoxCollider>());
+        Assert.Equal(1, crossed);
     }
 
     [Fact]

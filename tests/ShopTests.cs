@@ -150,6 +150,6 @@ public class ShopTests : SceneTest
             rare = System.Math.Max(rare, pool.Count(g => g.activeSelf && g.name == "RareDino(Clone)"));
         }
         Assert.InRange(small, 4, 6);
-        Assert.InRange(rare, 0, 1);
+        Assert.Equal(1, rare);
     }
 }

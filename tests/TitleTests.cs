@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +16,6 @@ public class TitleTests : SceneTest
         Assert.Equal(576, Screen.height);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.Equal(1, Logged("Ads started"));
-        Assert.True(Logged("Crash reporting set up") <= 1);
         Assert.True(Play.IsConnected());
         Assert.False(Play.IsLoadingData());
         Assert.Equal(2, Play.GetCurrentLeaderboardScores().Count);
@@ -23,6 +24,17 @@ public class TitleTests : SceneTest
         Restart();
         Assert.Equal(0, Logged("Crash reporting set up"));
         Assert.Equal(1, Logged("Ads started"));
+
+        // Crash reporting's flag lives for the whole process, so a fresh start is a new host process.
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + typeof(Scene).Assembly.Location + "\"") { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["XDG_DATA_HOME"] = SaveDir;
+        using (Process host = Process.Start(start))
+        {
+            host.StandardInput.WriteLine("quit");
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            Assert.Single(Regex.Matches(output, "Crash reporting set up"));
+        }
     }
 
     [Fact]

@@ -33,8 +33,6 @@ public class UM_Score
     public int Rank;
 
     public string PlayerId { get { return Player.PlayerId; } }
-
-    public override string ToString() { return "#" + Rank + " " + Player.Name + " " + LongScore; }
 }
 
 public class UM_Leaderboard

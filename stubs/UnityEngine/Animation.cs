@@ -26,12 +26,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { mFloats[name] = value; }
 
-        public float GetFloat(string name)
-        {
-            float v;
-            return mFloats.TryGetValue(name, out v) ? v : 0;
-        }
-
         public void SetTrigger(string name) { Triggers.Add(name); }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)

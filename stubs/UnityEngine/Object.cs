@@ -34,7 +34,6 @@ namespace UnityEngine
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original); }
-        public static Object Instantiate(Object original) { return Engine.Clone(original); }
         public static void Destroy(Object o) { Engine.Destroy(o); }
         public static void DontDestroyOnLoad(Object o) { }
     }
