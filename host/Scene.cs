@@ -1,7 +1,7 @@
 // The host's part of the engine: builds the game's scene in code, the way the scene file holds it,
 // every script on objects wired as its fields and calls expect, with blank placeholder art. Roots are
 // built inactive, then activated in an order where each Awake finds what it reads. It also carries
-// the host's commands: tap, wait, click and screen.
+// the host's commands: tap, wait, click, scroll and screen.
 using System;
 using System.Collections.Generic;
 using System.Linq;
