@@ -34,6 +34,10 @@ public class DebugConsole : MonoBehaviour {
 		SetLogVisible( false);
 	}
 
+	void OnDestroy() {
+		Application.logMessageReceived -= HandleSystemLog;
+	}
+
 	void ClearLog() {
 		mText.text = string.Empty;
 	}
@@ -81,8 +85,8 @@ public class DebugConsole : MonoBehaviour {
 	static void RefreshLogView() {
 		// how many total?
 		float total = (1-mCurScrollPos) * mLogEntries.Count;
-		// how many max show
-		int first = (int)total;
+		// how many max show; at the oldest end the last ten still show
+		int first = Mathf.Clamp((int)total, 0, mLogEntries.Count > 10 ? mLogEntries.Count - 10 : 0);
 		// Scrollbar value 1 shows the newest; 30 entries at 0.5 start at entry 15 and show up to
 		// ten.
 		int last = ( first+10>mLogEntries.Count ? mLogEntries.Count : first+10 );

@@ -19,7 +19,7 @@ public class HideElement : MonoBehaviour
         if (mAnimator != null)
         {
             // Captured on enable so that DoAnim can replay this state later.
-            mAnimHash = mAnimator.GetCurrentAnimatorStateInfo(0).tagHash;
+            mAnimHash = mAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash;
         }
 
         // A HideTime of zero turns off the timed hide.

@@ -242,7 +242,7 @@ public class LevelManager : MonoBehaviour
         mInPlay = false;
 
         // Each game over adds 10 to the Play10 achievement progress while it is incomplete.
-        if (mPlay.IsConnected() && !mPlay.AchievementComplete(PlayController.Achievements.Play10))
+        if (mPlay != null && mPlay.IsConnected() && !mPlay.AchievementComplete(PlayController.Achievements.Play10))
         {
             mPlay.AchievementUpdateProgress(PlayController.Achievements.Play10, 10.0f);
         }

@@ -54,7 +54,7 @@ public class MarsAdManager : MonoBehaviour
             MusicManager.Instance.MuteMusic(true);
             Time.timeScale = 0;
         }
-        if (adState.Equals("hide"))
+        if (adState.Equals("hide") || adState.Equals("failed"))
         {
             MusicManager.Instance.MuteMusic(false);
             Time.timeScale = 1;
@@ -74,7 +74,7 @@ public class MarsAdManager : MonoBehaviour
             MusicManager.Instance.MuteMusic(true);
             Time.timeScale = 0;
         }
-        if (adState.Equals("hide"))
+        if (adState.Equals("hide") || adState.Equals("failed"))
         {
             MusicManager.Instance.MuteMusic(false);
             Time.timeScale = 1;

@@ -30,11 +30,11 @@ public class Mover : MonoBehaviour
             if((transform.position - mTarget).magnitude < 0.1f)
             {
                 mDir = -mDir;
-                mTarget = mStart + Position * 2 * mDir;
+                mTarget = mStart + Position * mDir;
             }
               
         }
-        else transform.position += Position * Time.deltaTime * Time.timeScale;
+        else transform.position += Position * Time.deltaTime;
 
         Vector3 v = transform.rotation.eulerAngles;
         v += Rotation * Time.deltaTime;

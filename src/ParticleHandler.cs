@@ -11,7 +11,7 @@ public class ParticleHandler : MonoBehaviour {
 	void OnEnable() {
 		if (mParticles.Count == 0)
 			mParticles.AddRange (GetComponentsInChildren<ParticleSystem> ());
-		mParticles.Clear ();
+		mDeadCount = 0;
 		StartCoroutine(ParticleUpdate());
 	}
 

@@ -16,7 +16,8 @@ public class PlatformTypeHandler : MonoBehaviour {
 	public List<Material> Materials;
 	void Start () {
 		// In play the component removes itself, and the look stays as set.
-		Destroy (this);
+		if (Application.isPlaying)
+			Destroy (this);
 	}
 	
 	void Update () {

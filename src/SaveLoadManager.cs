@@ -45,8 +45,18 @@ public class SaveLoadManager : MonoBehaviour
         {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(mSaveFileName, FileMode.Open);
-            mSaveData = (SaveData)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                mSaveData = (SaveData)bf.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // A corrupt or incompatible save is passed over, and the next save replaces it.
+            }
+            finally
+            {
+                file.Close();
+            }
         }
     }
 

@@ -38,9 +38,9 @@ public class ScoreManager : MonoBehaviour {
 
     public void UpdateTotals()
     {
-        if (SocialManager.Instance != null)
+        if (SocialManager.Instance != null && SocialManager.Instance.Play() != null)
         {
-            SocialManager.Instance.Play().RegisterScores((int)mCurDistance, (int)mCurCurrency);
+            SocialManager.Instance.Play().RegisterScores((int)mSm.Distance, (int)mSm.Currency);
         }
 
         StatsManager.Instance.UpdateTotals();

@@ -30,7 +30,7 @@ public class ShopManager : MonoBehaviour
     {
         /// <summary>
         /// Indexed the same way as the descriptor Stock lists. If a Stock list grows after a save,
-        /// the saved array is shorter and reads past its end go out of range.
+        /// the saved array grows with it when loaded.
         /// </summary>
         public ShopItem.Status[] UpgradeCurStatus;
         public ShopItem.Status[] CustomisationsCurStatus;
@@ -69,6 +69,19 @@ public class ShopManager : MonoBehaviour
             {
                 mItemStates.CustomisationsCurStatus[i] = ShopItem.Status.None;
             }
+        }
+
+        // Items added to the stock since the save start unbought
+        for (int i = mItemStates.UpgradeCurStatus.Length; i < UpgradeDescriptions.Stock.Count; i++)
+        {
+            System.Array.Resize(ref mItemStates.UpgradeCurStatus, i + 1);
+            mItemStates.UpgradeCurStatus[i] = ShopItem.Status.None;
+        }
+
+        for (int i = mItemStates.CustomisationsCurStatus.Length; i < CustomiseDescriptions.Stock.Count; i++)
+        {
+            System.Array.Resize(ref mItemStates.CustomisationsCurStatus, i + 1);
+            mItemStates.CustomisationsCurStatus[i] = ShopItem.Status.None;
         }
 
         Popup.SetActive(false);

@@ -23,7 +23,8 @@ public class SocialManager : MonoBehaviour
     {
         if (Instance != null)
         {
-            Destroy(this);
+            Destroy(gameObject);
+            return;
         }
         else
         {

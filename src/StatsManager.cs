@@ -123,7 +123,7 @@ public class StatsManager : MonoBehaviour
             else DebugConsole.L(this, "ERROR in stats - idx: " + i + " RTotals: " + mData.mRunningTotals.Length + " LValues: " + mLastValues.Length);
         }
 
-        if (mLastValues[(int)StatType.Distance] > 1000 && mPlay.IsConnected() && !mPlay.AchievementComplete(PlayController.Achievements.Distance1000))
+        if (mLastValues[(int)StatType.Distance] > 1000 && mPlay != null && mPlay.IsConnected() && !mPlay.AchievementComplete(PlayController.Achievements.Distance1000))
             mPlay.AchievementUpdateProgress(PlayController.Achievements.Distance1000, 100f);
         ResetData(ref mLastValues);
         SaveLoadManager.Instance.SaveStats(mData);

@@ -6,8 +6,15 @@ public class Swing : MonoBehaviour
 	
 	public Vector3 MaxRotation = new Vector3 (0, 0, 30);
 
+	private Vector3 mStartRotation;
+
+	void Start ()
+	{
+		mStartRotation = transform.eulerAngles;
+	}
+
 	void Update ()
 	{
-		transform.eulerAngles += MaxRotation*  Mathf.Sin(Time.time * Speed);
+		transform.eulerAngles = mStartRotation + MaxRotation*  Mathf.Sin(Time.time * Speed);
 	}
 }

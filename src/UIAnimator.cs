@@ -16,8 +16,8 @@ public class UIAnimator : MonoBehaviour
     void Awake()
     {
         mAnimator = GetComponent<Animator>();
-        // Tag hash of the state at Awake, replayed later by Play.
-        mAnimHash = mAnimator.GetCurrentAnimatorStateInfo(0).tagHash;
+        // Hash of the state at Awake, replayed later by Play.
+        mAnimHash = mAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash;
         mWait = new WaitForEndOfFrame();
     }
 

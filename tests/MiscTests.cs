@@ -79,12 +79,14 @@ public class MiscTests : SceneTest
         Game.Wait(0.75f);
         Assert.Equal(pool.transform, pop.transform.parent);
 
-        GameObject snow = pool.GetObjectForType("Snow", true);
-        Game.Wait(1);
-        Assert.True(snow.activeSelf);
-        Game.Wait(1.1f);
-        Assert.False(snow.activeSelf);
-        Assert.Equal(pool.transform, snow.transform.parent);
+        for (int use = 0; use < 2; use++)
+        {
+            List<GameObject> snow = Enumerable.Range(0, 4).Select(i => pool.GetObjectForType("Snow", true)).ToList();
+            Game.Wait(1.5f);
+            Assert.True(snow.All(s => s.activeSelf));
+            Game.Wait(1.1f);
+            Assert.True(snow.All(s => !s.activeSelf && s.transform.parent == pool.transform));
+        }
     }
 
     [Fact]

@@ -33,7 +33,7 @@ public class ResultsTests : SceneTest
         Assert.True(Shown("Best"));
         Assert.Equal(best, Stats.FromTotalsArray(StatsManager.StatType.Distance));
         long submitted = UM_GameServiceManager.Instance.GetLeaderboard(PlayController.mLeaderboardHighest).GetScoreByPlayerId("local_player", UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL).LongScore;
-        Assert.InRange(submitted, (long)best - 1, (long)best);
+        Assert.Equal((long)best, submitted);
 
         Game.Click("Restart");
         Game.Wait(2);
@@ -95,5 +95,16 @@ public class ResultsTests : SceneTest
         Game.Click("Play");
         Assert.False(Shown("Tutorial"));
         Assert.True(Shown("Game"));
+
+        // A save from a build that sold one upgrade fewer: the new one starts unbought.
+        object shop = SaveLoadManager.Instance.LoadShopStatus();
+        System.Reflection.FieldInfo upgrades = shop.GetType().GetField("UpgradeCurStatus");
+        ShopItem.Status[] saved = (ShopItem.Status[])upgrades.GetValue(shop);
+        upgrades.SetValue(shop, saved.Take(saved.Length - 1).ToArray());
+        SaveLoadManager.Instance.SaveShopStatus(shop);
+        Restart();
+        Assert.Equal(ShopItem.Status.Upgrade_01, ShopManager.Instance.GetUpgradeStatus(1));
+        Assert.Equal(ShopItem.Status.None, ShopManager.Instance.GetUpgradeStatus(saved.Length - 1));
+        NoExceptions();
     }
 }

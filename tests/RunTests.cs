@@ -65,6 +65,9 @@ public class RunTests : SceneTest
         hostile.transform.position = player.position;
         Game.Wait(0.05f);
         Assert.True(LevelManager.Instance.IsGameOver());
+        // The score sent is the run's whole distance, not the HUD's count-up.
+        long submitted = UM_GameServiceManager.Instance.GetLeaderboard(PlayController.mLeaderboardHighest).GetScoreByPlayerId("local_player", UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL).LongScore;
+        Assert.Equal((long)StatsManager.Instance.FromHighestArray(StatsManager.StatType.Distance), submitted);
     }
 
     [Fact]
@@ -74,6 +77,9 @@ public class RunTests : SceneTest
         Player.Instance.transform.position = new Vector3(50, -18, 0);
         Game.Wait(0.05f);
         Assert.True(LevelManager.Instance.IsGameOver());
+        // The score sent is the run's whole distance, not the HUD's count-up.
+        long submitted = UM_GameServiceManager.Instance.GetLeaderboard(PlayController.mLeaderboardHighest).GetScoreByPlayerId("local_player", UM_TimeSpan.ALL_TIME, UM_CollectionType.GLOBAL).LongScore;
+        Assert.Equal((long)StatsManager.Instance.FromHighestArray(StatsManager.StatType.Distance), submitted);
     }
 
     [Fact]

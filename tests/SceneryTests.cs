@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,7 @@ public class SceneryTests : SceneTest
         Assert.NotEqual(banner, T("Banner").eulerAngles.z);
         Assert.NotEqual(weather, Offset("Weather"));
         bool cloudWrapped = false, snowfallWrapped = false;
+        float swing = 0;
         for (int i = 0; i < 700; i++)
         {
             cloud = T("NearCloud1").position;
@@ -40,8 +42,11 @@ public class SceneryTests : SceneTest
             Engine.Step();
             cloudWrapped |= T("NearCloud1").position.x > cloud.x;
             snowfallWrapped |= T("Snowfall").localPosition.x < snowfall;
+            float z = T("Banner").eulerAngles.z;
+            swing = Math.Max(swing, Math.Min(z, 360 - z));
         }
         Assert.True(cloudWrapped && snowfallWrapped);
+        Assert.InRange(swing, 0.49f, 0.5f);
     }
 
     [Fact]
@@ -126,6 +131,7 @@ public class SceneryTests : SceneTest
         selfRemoving.Add(first);
         selfRemoving.Add(b);
         selfRemoving.Call();
-        Assert.Equal("first", calls[calls.Count - 1]);
+        selfRemoving.Call();
+        Assert.Equal(new[] { "first", "b", "b" }, calls.Skip(calls.Count - 3));
     }
 }

@@ -35,8 +35,8 @@ namespace TMPro
 		}
 		
 		/// <summary>
-		/// Next is read after the callback runs. A callback that removes itself leaves Next null,
-		/// ending the walk early, and an exception stops the rest.
+		/// Next is read before the callback runs, so a callback may remove itself. An exception
+		/// stops the rest.
 		/// </summary>
 		public void Call()
 		{
@@ -44,8 +44,9 @@ namespace TMPro
 			
 			while(node != null)
 			{
+				LinkedListNode<Action> next = node.Next;
 				node.Value();
-				node = node.Next;
+				node = next;
 			}
 		}
 	}
@@ -83,8 +84,9 @@ namespace TMPro
 			
 			while(node != null)
 			{
+				LinkedListNode<Action<A>> next = node.Next;
 				node.Value(a);
-				node = node.Next;
+				node = next;
 			}	
 		}
 	}
@@ -122,8 +124,9 @@ namespace TMPro
 			
 			while(node != null)
 			{
+				LinkedListNode<Action<A, B>> next = node.Next;
 				node.Value(a, b);
-				node = node.Next;
+				node = next;
 			}
 		}
 	}
@@ -161,8 +164,9 @@ namespace TMPro
 			
 			while(node != null)
 			{
+				LinkedListNode<Action<A, B, C>> next = node.Next;
 				node.Value(a, b, c);
-				node = node.Next;
+				node = next;
 			}	
 		}
 	}

@@ -1,5 +1,5 @@
-// Stand-in for Unity's animation and particles: an Animator with no clips, whose one state lasts
-// 1 s and plays at speed times its "Speed" float, and particle systems that live for 1 s after
+// Stand-in for Unity's animation and particles: an Animator with no clips, whose one tagged state
+// lasts 1 s and plays at speed times its "Speed" float, and particle systems that live for 1 s after
 // their object becomes active.
 using System;
 using System.Collections.Generic;
@@ -10,6 +10,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
+        public int fullPathHash;
         public int tagHash;
         public float normalizedTime;
     }
@@ -19,7 +20,7 @@ namespace UnityEngine
         public float speed = 1;
         public RuntimeAnimatorController runtimeAnimatorController;
         [NonSerialized] Dictionary<string, float> mFloats = new Dictionary<string, float>();
-        [NonSerialized] AnimatorStateInfo mState;
+        [NonSerialized] AnimatorStateInfo mState = new AnimatorStateInfo { fullPathHash = 1, tagHash = 2 };
 
         /// <summary>Stand-in only: the triggers set so far, oldest first.</summary>
         [NonSerialized] public List<string> Triggers = new List<string>();
@@ -30,7 +31,11 @@ namespace UnityEngine
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
-            mState.tagHash = stateNameHash;
+            if (stateNameHash != mState.fullPathHash)
+            {
+                Debug.Log("Animator.GotoState: State could not be found");
+                return;
+            }
             mState.normalizedTime = normalizedTime;
         }
 

@@ -39,6 +39,7 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static int targetFrameRate = -1;
+        public static bool isPlaying { get { return true; } }
         /// <summary>The machine's UI language, as a device gives its own; Unknown when it names none.</summary>
         public static SystemLanguage systemLanguage = ReadSystemLanguage();
         static string sDataPath;
