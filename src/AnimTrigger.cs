@@ -7,7 +7,7 @@ public class AnimTrigger : MonoBehaviour
     public string TriggerName;
     public bool OneShot;
 
-	UnityEngine.Animator mAnimator;
+	Animator mAnimator;
 
     void Start()
     {

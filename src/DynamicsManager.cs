@@ -251,7 +251,7 @@ public class DynamicsManager : MonoBehaviour
                     height = 0.0f;
                 }
 
-                item = Instantiate(PrefabDescriptors[i].Item) as GameObject;
+                item = Instantiate(PrefabDescriptors[i].Item);
                 pos = transform.position;
                 pos.y += PrefabDescriptors[i].HeightOffGround + height;
 

@@ -47,7 +47,7 @@ public class MarsAdManager : MonoBehaviour
     /// Pauses the game and music while an ad is showing. Pays out only on the completed-result
     /// event.
     /// </summary>
-    Heyzap.HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
+    HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
     {
         if (adState.Equals("show"))
         {
@@ -67,7 +67,7 @@ public class MarsAdManager : MonoBehaviour
         }
     };
 
-    Heyzap.HZInterstitialAd.AdDisplayListener interstitialListener = delegate (string adState, string adTag)
+    HZInterstitialAd.AdDisplayListener interstitialListener = delegate (string adState, string adTag)
     {
         if (adState.Equals("show"))
         {

@@ -46,7 +46,7 @@ public class ObjectPool : MonoBehaviour
 
             for (int n = 0; n < bufferAmount; n++)
             {
-                GameObject newObj = Instantiate(prefab) as GameObject;
+                GameObject newObj = Instantiate(prefab);
                 // Names are matched against prefab names, so the "(Clone)" suffix is removed.
                 newObj.name = prefab.name;
                 PoolObject(newObj);
@@ -78,7 +78,7 @@ public class ObjectPool : MonoBehaviour
                 {
                     // Extra instances created here are not tracked in inUseObjects until they are
                     // pooled.
-                    GameObject newObj = Instantiate(objectPrefabs[i]) as GameObject;                    
+                    GameObject newObj = Instantiate(objectPrefabs[i]);                    
                     newObj.name = objectPrefabs[i].name;
                     return newObj;
                 }

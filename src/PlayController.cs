@@ -97,7 +97,7 @@ public class PlayController : MonoBehaviour
 
             for (int i = 0; i < friendlen; i++)
             {
-                DebugConsole.L(this, "Friend " + i + " " + mManager.GetPlayer(mManager.FriendsList[i]).Name); ;
+                DebugConsole.L(this, "Friend " + i + " " + mManager.GetPlayer(mManager.FriendsList[i]).Name);
             }
 
             DebugConsole.L(this, "Calling load on leaderboard...");

@@ -181,7 +181,7 @@ public class Player : MonoBehaviour
             Destroy(mHat);
         }
 
-        mHat = (GameObject)Instantiate(prefab);
+        mHat = Instantiate(prefab);
         mHat.transform.SetParent(transform, false);
         ShopManager.Instance.SetCurrentHat(prefab);
     }

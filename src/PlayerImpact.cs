@@ -7,7 +7,7 @@ public class PlayerImpact : MonoBehaviour {
 	bool mChannelAvailable = true;
 
 	void Awake() {
-		mRigidBody = (Rigidbody)transform.parent.GetComponent<Rigidbody>();
+		mRigidBody = transform.parent.GetComponent<Rigidbody>();
 		mPlayer = Player.Instance;
 	}
 

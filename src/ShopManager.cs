@@ -92,7 +92,7 @@ public class ShopManager : MonoBehaviour
 
         for (int i = 0; i < UpgradeDescriptions.Stock.Count; i++)
         {
-            item = ((GameObject)Instantiate(UpgradeItemPrefab)).GetComponent<ShopItem>();
+            item = Instantiate(UpgradeItemPrefab).GetComponent<ShopItem>();
             newItem = UpgradeDescriptions.Stock[i];
             // Item is a struct, so each button holds its own copy. ShopManager's array is the
             // saved record that both are kept in step with.
@@ -106,7 +106,7 @@ public class ShopManager : MonoBehaviour
         // Customisations
         for (int i = 0; i < CustomiseDescriptions.Stock.Count; i++)
         {
-            item = ((GameObject)Instantiate(CustomiseItemPrefab)).GetComponent<ShopItem>();
+            item = Instantiate(CustomiseItemPrefab).GetComponent<ShopItem>();
             newItem = CustomiseDescriptions.Stock[i];
             newItem.CurStatus = mItemStates.CustomisationsCurStatus[i];
             item.Initialise(i, newItem);

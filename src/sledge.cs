@@ -126,7 +126,7 @@ public class Sledge : MonoBehaviour
             // play impact sound
             if (mRigidBody.velocity.magnitude > 10.0f)
             {
-                SFXManager.Instance.Play(FXType.Impacts, 0.8f, base.gameObject);
+                SFXManager.Instance.Play(FXType.Impacts, 0.8f, gameObject);
             }
 
             mPlayerOn = false;
