@@ -107,13 +107,13 @@ public class ShopItem : MonoBehaviour
         bool purChaseCompleted = false;
 
         // CUSTOMISATION - CHECK INITIAL STATUS TO ASCERTAIN WHAT TO CHECK FOR PURCHAS OR UPGRADE
-        if (mItem.CurStatus == ShopItem.Status.Upgrade_02)
+        if (mItem.CurStatus == ShopItem.Status.Wearing)
         {
 
         }
         else    // NOT WORN - EQUIP IF OWNED, OTHERWISE CHECK FOR PURCHAS
         {
-            if (mItem.CurStatus == ShopItem.Status.Upgrade_01)
+            if (mItem.CurStatus == ShopItem.Status.Owned)
             {
                 // ALREADY OWNED, JUST WEAR IT
                 purChaseCompleted = true;
@@ -124,7 +124,7 @@ public class ShopItem : MonoBehaviour
                 {
                     mSm.ModifyTotalsArray(StatsManager.StatType.Currency, -(int)CurrentCost());
                     SFXManager.Instance.Play(FXType.Cash, 1, Camera.main.gameObject);
-                    mItem.CurStatus = ShopItem.Status.Upgrade_01;
+                    mItem.CurStatus = ShopItem.Status.Owned;
                     purChaseCompleted = true;
 
                     // PLAY ACHIEVEMENT FOR HUNDRED PERCENT
@@ -156,8 +156,8 @@ public class ShopItem : MonoBehaviour
                 }
             }
 
-            // Worn state is set here, after any purchase, so the status saved below is Upgrade_02.
-            mItem.CurStatus = ShopItem.Status.Upgrade_02;
+            // Worn state is set here, after any purchase, so the status saved below is Wearing.
+            mItem.CurStatus = ShopItem.Status.Wearing;
             Player.Instance.AddHat(mItem.PhysicalPrefab);
             ShopManager.Instance.UpdateShopItemStatus(mItem.Cat, mItemIdx, mItem.CurStatus);
         }
@@ -228,7 +228,7 @@ public class ShopItem : MonoBehaviour
         {
             // Status None (-1) costs Cost[0] and Upgrade_02 costs Cost[2]. Upgrade_03 has no next
             // step, so an upgrade needs at least three prices.
-            if (((int)mItem.CurStatus + 1) < 3)
+            if (((int)mItem.CurStatus + 1) < (int)Status.Upgrade_Max)
             {
                 lookupIdx = (int)mItem.CurStatus + 1;
                 cost = mItem.Cost[lookupIdx];
@@ -275,7 +275,7 @@ public class ShopItem : MonoBehaviour
         {
             switch (mItem.CurStatus)
             {
-                case Status.Upgrade_02:
+                case Status.Wearing:
                     {
                         Cost.text = LanguageManager.Get("S_OWN");
                         mButtonBacking.color = EquippedColor;
@@ -283,7 +283,7 @@ public class ShopItem : MonoBehaviour
                     }
                     break;
 
-                case Status.Upgrade_01:
+                case Status.Owned:
                     {
                         Cost.text = LanguageManager.Get("S_OWN");
                         mButtonBacking.color = mNormalColor;

@@ -115,14 +115,14 @@ public class ShopManager : MonoBehaviour
             item.transform.localScale = Vector3.one;
 
             // set the current hat
-            if (newItem.CurStatus == ShopItem.Status.Upgrade_02)
+            if (newItem.CurStatus == ShopItem.Status.Wearing)
             {
                 mCurrentHat = newItem.PhysicalPrefab;
             }
         }
 
         // The shop opens on the upgrades tab.
-        SetShopFilter(0);
+        SetShopFilter((int)ShopItem.Category.Upgrade);
     }
 
     void OnDisable()
@@ -200,16 +200,16 @@ public class ShopManager : MonoBehaviour
                 mItemStates.CustomisationsCurStatus[idx] = s;
                 // Only one hat can be worn at a time. Any other worn hat goes back to owned, and
                 // all hat buttons are redrawn.
-                if (s == ShopItem.Status.Upgrade_02)
+                if (s == ShopItem.Status.Wearing)
                 {
                     for (int i = 0; i < mCustomiseItems.Count; i++)
                     {
                         if (i != idx)
                         {
-                            if (mItemStates.CustomisationsCurStatus[i] == ShopItem.Status.Upgrade_02)
+                            if (mItemStates.CustomisationsCurStatus[i] == ShopItem.Status.Wearing)
                             {
-                                mItemStates.CustomisationsCurStatus[i] = ShopItem.Status.Upgrade_01;
-                                mCustomiseItems[i].StatusChange(ShopItem.Status.Upgrade_01);
+                                mItemStates.CustomisationsCurStatus[i] = ShopItem.Status.Owned;
+                                mCustomiseItems[i].StatusChange(ShopItem.Status.Owned);
                             }
                         }
 

@@ -30,34 +30,34 @@ public class StatsManager : MonoBehaviour
 
     public float Bounces
     {
-        get { return mLastValues[0]; }
-        set { mLastValues[0] = value; }
+        get { return mLastValues[(int)StatType.Bounces]; }
+        set { mLastValues[(int)StatType.Bounces] = value; }
     }
 
     public float AirTime
     {
-        get { return mLastValues[3]; }
-        set { mLastValues[3] = value; }
+        get { return mLastValues[(int)StatType.AirTime]; }
+        set { mLastValues[(int)StatType.AirTime] = value; }
     }
     
     public float Currency
     {
-        get { return mLastValues[1]; }
-        set { mLastValues[1] = value; }
+        get { return mLastValues[(int)StatType.Currency]; }
+        set { mLastValues[(int)StatType.Currency] = value; }
     }
 
     public float Distance
     {
-        get { return mLastValues[2]; }
+        get { return mLastValues[(int)StatType.Distance]; }
         set {
-            if (value > mLastValues[2]) mLastValues[2] = value;
+            if (value > mLastValues[(int)StatType.Distance]) mLastValues[(int)StatType.Distance] = value;
         }
     }
 
     public float TimePlayed
     {
-        get { return mLastValues[4]; }
-        set { mLastValues[4] = value; }
+        get { return mLastValues[(int)StatType.TimePlayed]; }
+        set { mLastValues[(int)StatType.TimePlayed] = value; }
     }
 
     PlayController mPlay;

@@ -24,14 +24,14 @@ public class StatsScreen : MonoBehaviour
     {
         
         Items.text = string.Empty;
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < (int)StatsManager.StatType.Max; i++)
         {
             Items.text += ((StatsManager.StatType)i).ToString();
             Items.text += '\n';
         }
 
         Values.text = string.Empty;
-        for(int i = 0; i < 5; i++)
+        for(int i = 0; i < (int)StatsManager.StatType.Max; i++)
         {
             
             Values.text += StatsManager.Instance.FromTotalsArray((StatsManager.StatType)i).ToString("0000");
