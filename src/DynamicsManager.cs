@@ -270,27 +270,27 @@ public class DynamicsManager : MonoBehaviour
     /// Rarity up to 0.2 gives 3 instances, up to 0.8 gives 5, and anything higher gives 6. The
     /// upgrade-driven active count goes out through the ref parameter, starting at 1.
     /// </summary>
-    private int GetAmountForRarity(float rarity, ref int max)
+    private int GetAmountForRarity(float rarity, ref int activeAmount)
     {
-        max = 1;
+        activeAmount = 1;
 
         if (rarity <= 0.2f)
         {
-            UpgradeManager.Instance.GetRareDinoAmount(ref max);
+            UpgradeManager.Instance.GetRareDinoAmount(ref activeAmount);
             return 3;
         }
         else if (rarity <= 0.5f)
         {
-            UpgradeManager.Instance.GetMedDinoAmount(ref max);
+            UpgradeManager.Instance.GetMedDinoAmount(ref activeAmount);
             return 5;
         }
         else if (rarity <= 0.8f)
         {
-            UpgradeManager.Instance.GetMedDinoAmount(ref max);
+            UpgradeManager.Instance.GetMedDinoAmount(ref activeAmount);
             return 5;
         }
 
-        UpgradeManager.Instance.GetSmallDinoAmount(ref max);
+        UpgradeManager.Instance.GetSmallDinoAmount(ref activeAmount);
         return 6;
     }
 

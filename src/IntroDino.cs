@@ -40,12 +40,12 @@ public class IntroDino : MonoBehaviour {
 
     IEnumerator WaitForReset()
     {
-        WaitForEndOfFrame mWait = new WaitForEndOfFrame();
+        WaitForEndOfFrame wait = new WaitForEndOfFrame();
         float dist = Mathf.Abs(transform.position.x - mPlayer.Position().x);
         while (dist < 10 && Player.Instance.InAir())
         {
             dist = Mathf.Abs(transform.position.x - mPlayer.Position().x);
-            yield return mWait;
+            yield return wait;
         }
         transform.parent = mParent.transform;
         transform.localPosition = mLocalPos;

@@ -19,9 +19,9 @@ public class PlayerImpact : MonoBehaviour {
 	/// Reopens the channel every 0.1 s, so impacts sound at most once per tick.
 	/// </summary>
 	IEnumerator TickUpdate() {
-		WaitForSeconds mWait = new WaitForSeconds (.1f);
+		WaitForSeconds wait = new WaitForSeconds (.1f);
 		while (true) {
-			yield return mWait;
+			yield return wait;
 			if (!mChannelAvailable) {
 				mChannelAvailable = true;	// Release it!
 			}

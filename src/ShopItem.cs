@@ -104,7 +104,7 @@ public class ShopItem : MonoBehaviour
 
     void HandleCustomisationItemPurchas()
     {
-        bool purChaseCompleted = false;
+        bool purchaseCompleted = false;
 
         // CUSTOMISATION - CHECK INITIAL STATUS TO ASCERTAIN WHAT TO CHECK FOR PURCHAS OR UPGRADE
         if (mItem.CurStatus == ShopItem.Status.Wearing)
@@ -116,7 +116,7 @@ public class ShopItem : MonoBehaviour
             if (mItem.CurStatus == ShopItem.Status.Owned)
             {
                 // ALREADY OWNED, JUST WEAR IT
-                purChaseCompleted = true;
+                purchaseCompleted = true;
             }
             else 
             {
@@ -125,7 +125,7 @@ public class ShopItem : MonoBehaviour
                     mSm.ModifyTotalsArray(StatsManager.StatType.Currency, -(int)CurrentCost());
                     SFXManager.Instance.Play(FXType.Cash, 1, Camera.main.gameObject);
                     mItem.CurStatus = ShopItem.Status.Owned;
-                    purChaseCompleted = true;
+                    purchaseCompleted = true;
 
                     // PLAY ACHIEVEMENT FOR HUNDRED PERCENT
                     if (mPlay.IsConnected())
@@ -145,7 +145,7 @@ public class ShopItem : MonoBehaviour
 
         // Both buying and re-equipping end up as worn. ShopManager then demotes any other worn hat
         // to owned and saves.
-        if (purChaseCompleted)  // FINISHES HERE
+        if (purchaseCompleted)  // FINISHES HERE
         {
             // PLAY ACHIEVEMENT (IF NOT UNLOCKED) FOR BUYING ANYTHING
             if (mPlay.IsConnected())
@@ -165,7 +165,7 @@ public class ShopItem : MonoBehaviour
 
     void HandleUpgradeItemPurchas()
     {
-        bool purChaseCompleted = false;
+        bool purchaseCompleted = false;
 
         // Final upgrade has been bought
         if (mItem.CurStatus == ShopItem.Status.Upgrade_03)
@@ -177,7 +177,7 @@ public class ShopItem : MonoBehaviour
             // CHECk FOR AVAILABLE FUNDS
             if (mSm.FromTotalsArray(StatsManager.StatType.Currency) >= CurrentCost())
             {
-                purChaseCompleted = true;
+                purchaseCompleted = true;
                 mSm.ModifyTotalsArray(StatsManager.StatType.Currency, -(int)CurrentCost());
                 // Steps the status None -> Upgrade_01 -> Upgrade_02 -> Upgrade_03. The cost was
                 // taken before this step, so the price paid is for the level being bought.
@@ -200,7 +200,7 @@ public class ShopItem : MonoBehaviour
             }
         }
 
-        if (purChaseCompleted)
+        if (purchaseCompleted)
         {
             // PLAY ACHIEVEMENT (IF NOT UNLOCKED) FOR BUYING ANYTHING
             if (mPlay.IsConnected())

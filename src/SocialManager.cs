@@ -60,13 +60,11 @@ public class SocialManager : MonoBehaviour
 
     public void FriendRequest()
     {
-        var test = "FriendRequest";
-
         var parameters = new Dictionary<string, object>();
 
         parameters.Add("device", SystemInfo.deviceUniqueIdentifier);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(test, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent("FriendRequest", parameters);
 
         int requestSize = 14;
 
@@ -83,13 +81,11 @@ public class SocialManager : MonoBehaviour
 
     public void ShareOther()
     {
-        var test = "ShareOther";
-
         var parameters = new Dictionary<string, object>();
 
         parameters.Add("device", SystemInfo.deviceUniqueIdentifier);
 
-        UnityEngine.Analytics.Analytics.CustomEvent(test, parameters);
+        UnityEngine.Analytics.Analytics.CustomEvent("ShareOther", parameters);
 
         ScreenshotManager.Instance.Watermark();
         string text = LanguageManager.Get("S_SHARE_1") + PlayObj.LastScore.ToString("0000m") + LanguageManager.Get("S_SHARE_2");
