@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 5-8: launch, taps, the ride, jump and plunge.</summary>
+/// <summary>Launch, taps, the ride, jump and plunge.</summary>
 public class LaunchTests : SceneTest
 {
     public LaunchTests()

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 19-22: language, sound, pools and effects, the debug console and FPS.</summary>
+/// <summary>Language, sound, pools and effects, the debug console and FPS.</summary>
 public class MiscTests : SceneTest
 {
     [Fact]

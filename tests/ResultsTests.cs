@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12 and 14: results, totals, the stats screen, and what a restart of the program keeps.</summary>
+/// <summary>Results, totals, the stats screen, and what a restart of the program keeps.</summary>
 public class ResultsTests : SceneTest
 {
     StatsManager Stats { get { return StatsManager.Instance; } }

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9-11 and 13: the run, the track, creatures, restart and home.</summary>
+/// <summary>The run, the track, creatures, restart and home.</summary>
 public class RunTests : SceneTest
 {
     public RunTests()

@@ -5,7 +5,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 23 and 24: the scenery scripts, and TMPro.FastAction.</summary>
+/// <summary>The scenery scripts, and TMPro.FastAction.</summary>
 public class SceneryTests : SceneTest
 {
     Transform T(string name) { return Game.Find(name).transform; }

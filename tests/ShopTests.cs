@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 15: the shop, its indicators, and what upgrades change.</summary>
+/// <summary>The shop, its indicators, and what upgrades change.</summary>
 public class ShopTests : SceneTest
 {
     StatsManager Stats { get { return StatsManager.Instance; } }

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 16-18: the leaderboard, sharing and rewarded ads.</summary>
+/// <summary>The leaderboard, sharing and rewarded ads.</summary>
 public class SocialTests : SceneTest
 {
     UM_GameServiceManager Service { get { return UM_GameServiceManager.Instance; } }

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1-4: boot, intro pages, screens and the title.</summary>
+/// <summary>Boot, intro pages, screens and the title.</summary>
 public class TitleTests : SceneTest
 {
     PlayController Play { get { return SocialManager.Instance.Play(); } }
